@@ -1,4 +1,5 @@
 using Alrenix.Framework.Events;
+using Alrenix.Framework.Platform;
 using Alrenix.Framework.Saving;
 using Alrenix.Framework.Utility;
 using Alrenix.StackJump.Gameplay;
