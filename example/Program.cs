@@ -31,6 +31,9 @@ public static class Program
         Host.Unload();
     }
 
+    /// <summary>What only a paid remove-ads purchase may do is no button: the purchase check stays in force.</summary>
+    static readonly string[] PaidOnly = { "Ad.PermanentDisableAds", "IAPManager.OnPurchaseRemoveAds" };
+
     static void Run(string[] words)
     {
         if (words.Length == 0)
@@ -52,9 +55,14 @@ public static class Program
                     Console.WriteLine("no open dialog has that button");
                 break;
             case "call":
+                if (PaidOnly.Contains(words[1]))
+                {
+                    Console.WriteLine("only the store's paid answer does that");
+                    return;
+                }
                 object owner = Scene.Find(target[0]);
-                MethodInfo method = owner.GetType().GetMethods().First(m => m.Name == target[1] && m.GetParameters().Length == words.Length - 2);
-                method.Invoke(owner, method.GetParameters().Select((p, i) => Parse(words[i + 2], p.ParameterType)).ToArray());
+                MethodInfo method = owner.GetType().GetMethods().First(m => m.Name == target[1] && m.GetParameters().Count(p => !p.IsOptional) <= words.Length - 2 && m.GetParameters().Length >= words.Length - 2);
+                method.Invoke(owner, method.GetParameters().Select((p, i) => i + 2 < words.Length ? Parse(words[i + 2], p.ParameterType) : p.DefaultValue).ToArray());
                 break;
             case "show":
                 Console.WriteLine(words[1] + " = " + Show(target));

@@ -1,3 +1,5 @@
+using Alrenix.Framework.Utility;
+using Alrenix.Module.Character;
 using UnityEngine;
 
 namespace Alrenix.StackJump.Themes
@@ -17,6 +19,7 @@ namespace Alrenix.StackJump.Themes
         {
             isOpen = true;
             gameObject.SetActive(true);
+            Singleton<CharacterManager>.Instance.ClearNew();
         }
     }
 }
