@@ -72,7 +72,6 @@ namespace UnityEngine
         }
 
         public static void LogWarning(object message) => Log(message);
-        public static void LogError(object message) => Log(message);
         public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
     }
 
@@ -80,9 +79,7 @@ namespace UnityEngine
     {
         public static float Max(float a, float b) => Math.Max(a, b);
         public static int Max(int a, int b) => Math.Max(a, b);
-        public static float Min(float a, float b) => Math.Min(a, b);
         public static float Abs(float f) => Math.Abs(f);
-        public static float Clamp(float value, float min, float max) => Math.Clamp(value, min, max);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Math.Clamp(t, 0, 1);
         public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
     }
@@ -92,7 +89,6 @@ namespace UnityEngine
         static readonly System.Random rng = new System.Random();
         public static float value => (float)rng.NextDouble();
         public static int Range(int min, int max) => max > min ? rng.Next(min, max) : min;
-        public static float Range(float min, float max) => min + value * (max - min);
     }
 
     public struct Vector2
@@ -125,7 +121,6 @@ namespace UnityEngine
     {
         public Vector3 center, size;
         public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-        public Vector3 extents => size * 0.5f;
         public void Expand(float amount) => size += new Vector3(amount, amount, amount);
     }
 
@@ -146,7 +141,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public RigidbodyConstraints constraints;
-        public Vector3 velocity;
     }
 
     public static class Physics

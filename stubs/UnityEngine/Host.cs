@@ -210,13 +210,6 @@ namespace UnityEngine
         public override bool keepWaiting => predicate();
     }
 
-    public class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) => this.predicate = predicate;
-        public override bool keepWaiting => !predicate();
-    }
-
     public static class Time
     {
         public static float time, deltaTime, unscaledTime, timeScale = 1, fixedDeltaTime = 0.02f;

@@ -169,7 +169,6 @@ namespace UnityEngine
     {
         public void Invoke(string methodName, float time) => Host.invokes.Add((this, methodName, Time.time + time));
         public void CancelInvoke(string methodName) => Host.invokes.RemoveAll(i => i.target == this && i.method == methodName);
-        public bool IsInvoking(string methodName) => Host.invokes.Any(i => i.target == this && i.method == methodName);
         public Coroutine StartCoroutine(IEnumerator routine) => Host.Step(new Coroutine { owner = this, routine = routine });
         public void StopAllCoroutines() => Host.routines.RemoveAll(r => r.owner == this);
     }
