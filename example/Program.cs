@@ -62,7 +62,9 @@ public static class Program
                 }
                 object owner = Scene.Find(target[0]);
                 MethodInfo method = owner.GetType().GetMethods().First(m => m.Name == target[1] && m.GetParameters().Count(p => !p.IsOptional) <= words.Length - 2 && m.GetParameters().Length >= words.Length - 2);
-                method.Invoke(owner, method.GetParameters().Select((p, i) => i + 2 < words.Length ? Parse(words[i + 2], p.ParameterType) : p.DefaultValue).ToArray());
+                object result = method.Invoke(owner, method.GetParameters().Select((p, i) => i + 2 < words.Length ? Parse(words[i + 2], p.ParameterType) : p.DefaultValue).ToArray());
+                if (method.ReturnType != typeof(void))
+                    Console.WriteLine(words[1] + " = " + Format(result));
                 break;
             case "show":
                 Console.WriteLine(words[1] + " = " + Show(target));
@@ -88,6 +90,11 @@ public static class Program
             value = info is FieldInfo f ? f.GetValue(value) : ((PropertyInfo)info).GetValue(value);
             type = value?.GetType();
         }
+        return Format(value);
+    }
+
+    static string Format(object value)
+    {
         return value is UnityEngine.UI.Text text ? text.text
             : value is IEnumerable list && !(value is string) ? string.Join(", ", list.Cast<object>()) : value?.ToString() ?? "null";
     }

@@ -62,6 +62,7 @@ public class GameTests
         Game.Launch();
         bool ended = false;
         GameEventManager.Instance.Subscribe("OnGameEnd", (s, a) => ended = true);
+        Game.Get<MainMenu>().Close();
         Game.Get<GameManager>().GameStart();
         for (int i = 0; i < 3; i++)
             Game.JumpOnTime();
@@ -75,7 +76,7 @@ public class GameTests
         Assert.Equal(1.5f, CameraFollow.instance.focus.y);
         Assert.False(ended);
         Host.Run(2);
-        Assert.True(ended);
+        Assert.True(ended && MainMenu.instance.isOpen && !((GameObject)Scene.Find("buttonPause")).activeSelf);
         Assert.Equal(0f, CameraFollow.instance.focus.y);
     }
 
@@ -175,9 +176,9 @@ public class GameTests
     public void TapOnUiDoesNotJump()
     {
         Game.Launch();
-        Game.Get<MainMenu>().Close();
-        Gm.GameStart();
+        Game.Tap(540, 800);
         Host.Run(0.6f);
+        Assert.True(Gm.gameStarted && !MainMenu.instance.isOpen);
         Assert.NotNull(GameObject.Find("buttonPause"));
         Game.Tap(100, 1820);
         Game.Tap(900, 1700);

@@ -65,7 +65,6 @@ public class MenuTests
         Assert.True(Tween("Title").isPlaying && !Tween("Title").isBackwards);
         Assert.Null(CharacterUnlockPopup.themeInstance.shownCharacter);
         PlayRun();
-        Menu.Open();
         Assert.Equal(("7", "0", 2, "toMainMenu"), (Menu.HighScore.text, Menu.LastScore.text, swoosh.plays, CameraFollow.instance.currentPose));
         Assert.True(!Tween("Title").isBackwards && Tween("SubMenu").isBackwards);
         Assert.Equal("Runner", CharacterUnlockPopup.instance.shownCharacter.name);
@@ -171,7 +170,6 @@ public class MenuTests
             GameObject indicator = Game.Get<MainMenuCharacterButton>().indicator;
             Assert.False(indicator.activeSelf);
             PlayRun();
-            Menu.Open();
             Assert.True(indicator.activeSelf);
             Menu.OpenCharacterMenu();
             Menu.Close();

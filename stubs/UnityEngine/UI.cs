@@ -38,9 +38,19 @@ namespace UnityEngine.Events
 
 namespace UnityEngine.EventSystems
 {
-    public class EventSystem : Behaviour
+    public class EventSystem : MonoBehaviour
     {
         public static EventSystem current => Object.FindObjectOfType<EventSystem>();
+
+        /// <summary>A tap presses the button under it; of several, the one made last.</summary>
+        void Update()
+        {
+            if (!Input.GetMouseButtonDown(0))
+                return;
+            List<RaycastResult> hits = new List<RaycastResult>();
+            RaycastAll(new PointerEventData(this) { position = new Vector2(Input.mousePosition.x, Input.mousePosition.y) }, hits);
+            hits.Select(h => h.gameObject.GetComponent<UI.Button>()).LastOrDefault(b => b != null)?.onClick.Invoke();
+        }
 
         /// <summary>The active UI elements (a RectTransform with a Graphic or Button) whose screen rect holds the point,
         /// unless a CanvasGroup above them lets rays through.</summary>

@@ -43,6 +43,9 @@ namespace Alrenix.StackJump.UI
 
             // register an event for the android back button
             GameEventManager.Instance.Subscribe(BackButton.OnBackButton, OnAndroidBackButton);
+
+            // the menu comes back when a run ends
+            GameEventManager.Instance.Subscribe("OnGameEnd", (sender, args) => Open());
         }
 
         //Get Back Button info from BackButton.cs (OnBackButton)
