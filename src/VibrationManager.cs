@@ -17,8 +17,8 @@ public class VibrationManager : Singleton<VibrationManager>
     {
         // enable vibration button for testing only
         vibrationButton.SetActive(false);
-        // Vibration always starts off here, whatever was saved.
-        vibrationsActive = false;
+        // Vibration starts as it was saved (0 is on), and off when nothing was saved.
+        vibrationsActive = PlayerPrefs.GetInt(vibrationActivatedSaveKey, 1) == 0;
     }
 
     // used for testing

@@ -255,7 +255,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void VibrationStartsOffVibratesWhenTurnedOnAndIsSavedAtDestroy()
+    public void VibrationStartsOffVibratesWhenTurnedOnAndStaysOnAfterARelaunch()
     {
         Game.Launch();
         VibrationManager vibration = Game.Get<VibrationManager>();
@@ -268,7 +268,7 @@ public class MenuTests
         Game.Launch(relaunch: true);
         Assert.Equal(0, PlayerPrefs.GetInt("vibrationActivatedSaveKey"));
         Game.Get<VibrationManager>().Vibrate(1);
-        Assert.Equal(0, Handheld.vibrations);
+        Assert.Equal(1, Handheld.vibrations);
     }
 
     [Fact]

@@ -129,7 +129,10 @@ namespace FenvaZo
             {
                 _interstitialAd.OnComplete += onComplete;
             }
-            _rewardedVideoAd.OnComplete += ResetInterstitialTiming;
+            if (_rewardedVideoAd != null)
+            {
+                _rewardedVideoAd.OnComplete += ResetInterstitialTiming;
+            }
 
             // The display is counted before Show is called.
             VoodooAnalytics.OnFsShown(); //Tracking

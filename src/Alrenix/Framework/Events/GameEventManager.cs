@@ -19,6 +19,14 @@ namespace Alrenix.Framework.Events
 			list.Add(handler);
 		}
 
+		public void Unsubscribe(string name, GameEventHandler handler)
+		{
+			if (handlers.TryGetValue(name, out List<GameEventHandler> list))
+			{
+				list.Remove(handler);
+			}
+		}
+
 		public void Notify(string name, GameEventArgs args)
 		{
 			NotifyWithPriority(name, args, false);

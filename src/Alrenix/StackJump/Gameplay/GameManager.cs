@@ -180,10 +180,10 @@ namespace Alrenix.StackJump.Gameplay
 			Player.Instance.transform.rotation = playerStartingRotation;
 
 			rb = Player.Instance.GetComponent<Rigidbody>();
+			gameStartedTime = Time.fixedTime;
 			chunksManager.InitValues(gameStartedTime);
 			chunksManager.StartGame();
 			rb.constraints = RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ;
-			gameStartedTime = Time.fixedTime;
 			gameStarted = true;
 
 			Player.Instance.StartGame();

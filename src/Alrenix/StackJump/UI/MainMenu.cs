@@ -45,7 +45,12 @@ namespace Alrenix.StackJump.UI
             GameEventManager.Instance.Subscribe(BackButton.OnBackButton, OnAndroidBackButton);
 
             // the menu comes back when a run ends
-            GameEventManager.Instance.Subscribe("OnGameEnd", (sender, args) => Open());
+            GameEventManager.Instance.Subscribe("OnGameEnd", OnGameEnd);
+        }
+
+        void OnGameEnd (object sender, GameEventArgs args)
+        {
+            Open();
         }
 
         //Get Back Button info from BackButton.cs (OnBackButton)
@@ -116,6 +121,8 @@ namespace Alrenix.StackJump.UI
         //Save Challenge expanded on destroy (Challenge Large or small on reopen of the Main Menu)
         void OnDestroy ()
         {
+            GameEventManager.Instance.Unsubscribe(BackButton.OnBackButton, OnAndroidBackButton);
+            GameEventManager.Instance.Unsubscribe("OnGameEnd", OnGameEnd);
             Save();
         }
 
