@@ -298,8 +298,7 @@ namespace Alrenix.StackJump.Ads
 #pragma warning disable CS0618 // Type or member is obsolete
                 yield return new WaitWhile(() =>
                 {
-                    bool game = true;
-                    return GameManager.instance != null && GameManager.instance.gameStarted == game;
+                    return GameManager.instance != null && GameManager.instance.gameStarted;
                 });
 #pragma warning restore CS0618 // Type or member is obsolete
 
@@ -320,8 +319,7 @@ namespace Alrenix.StackJump.Ads
 #pragma warning disable CS0618 // Type or member is obsolete
                     yield return new WaitWhile(() =>
                     {
-                        bool game = true;
-                        return GameManager.instance != null && GameManager.instance.gameStarted == game;
+                        return GameManager.instance != null && GameManager.instance.gameStarted;
                     });
 #pragma warning restore CS0618 // Type or member is obsolete
 
@@ -344,8 +342,7 @@ namespace Alrenix.StackJump.Ads
 #pragma warning disable CS0618 // Type or member is obsolete
                     yield return new WaitWhile(() =>
                     {
-                        bool game = true;
-                        return GameManager.instance != null && GameManager.instance.gameStarted == game;
+                        return GameManager.instance != null && GameManager.instance.gameStarted;
                     });
 #pragma warning restore CS0618 // Type or member is obsolete
 

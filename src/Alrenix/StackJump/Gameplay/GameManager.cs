@@ -335,10 +335,9 @@ namespace Alrenix.StackJump.Gameplay
 
 		bool interstitialCheck()
 		{
-			bool IMADSTRUE = true;
 			int intRunStat = Singleton<StatManager>.Instance.GetStatValue("TotalRuns").GetValue<int>();
 			float timeNow = Time.time;
-			return intRunStat >= minRunsForInterstitial && timeNow - lastInterstitialTime >= interstitialMinTime && Singleton<Ad>.Instance.AdStatus.InterstitialLoaded && Singleton<Ad>.Instance.AdsEnabled == IMADSTRUE;
+			return intRunStat >= minRunsForInterstitial && timeNow - lastInterstitialTime >= interstitialMinTime && Singleton<Ad>.Instance.AdStatus.InterstitialLoaded && Singleton<Ad>.Instance.AdsEnabled;
 		}
 
 		void doInterstitialCheck()
