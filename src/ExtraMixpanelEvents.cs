@@ -37,19 +37,19 @@ public class ExtraMixpanelEvents : MonoBehaviour
 
 		mixpanel.Value mixpanelData = new mixpanel.Value();
 
-		int rewardedVideosShownCount = 1;
+		int fullScreensShownCount = 1;
 		if (PlayerPrefs.HasKey (FullScreensShownCount))
 		{
 			// A stored count is read and then incremented, so a first-ever show reports 1 and the
 			// next reports 2; the count survives restarts because it is saved below.
-			rewardedVideosShownCount = PlayerPrefs.GetInt (FullScreensShownCount);
-			rewardedVideosShownCount++;
+			fullScreensShownCount = PlayerPrefs.GetInt (FullScreensShownCount);
+			fullScreensShownCount++;
 		}
 
-		mixpanelData ["FS Number"] = rewardedVideosShownCount;
+		mixpanelData ["FS Number"] = fullScreensShownCount;
 		mixpanel.Mixpanel.Track ("FS Shown", mixpanelData);
 
-		PlayerPrefs.SetInt (FullScreensShownCount, rewardedVideosShownCount);
+		PlayerPrefs.SetInt (FullScreensShownCount, fullScreensShownCount);
 		// Saved right away so a crash or kill does not resend a number.
 		PlayerPrefs.Save ();
 	}

@@ -253,17 +253,17 @@ namespace Alrenix.StackJump.UI
             // Resets the toggle so the next OpenCloseMainMenu call plays the opening tweens.
             openMainMenu = false;
             
-            float anim = 0;
+            float longestDuration = 0;
             foreach (DG.Tweening.DOTweenAnimation tran in GetComponentsInChildren<DG.Tweening.DOTweenAnimation>())
             {
                 // The delay is the longest tween duration. For example, tweens of 0.3 s and 0.5 s
                 // close after 0.5 s.
-                anim = Mathf.Max(anim, tran.duration);
+                longestDuration = Mathf.Max(longestDuration, tran.duration);
                 tran.DOPlayBackwards();
             }
 
             // Invoked by name, and CancelClose must cancel the same name.
-            Invoke("DoClose", anim);
+            Invoke("DoClose", longestDuration);
         }
 
         private void DoClose ()
